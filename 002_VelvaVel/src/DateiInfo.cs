@@ -135,7 +135,7 @@ namespace VelvaVel
                     bool istVersInfoFile = string.Compare(f.Name, SM_Libr.LocVersInfoFileNam, true) == 0;
                     if ((f.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden && !istVersInfoFile)
                     {
-                        if (!directory.EndsWith("\\")) directory += "\\";
+                        if (!directory.EndsWith(Path.DirectorySeparatorChar.ToString())) directory += Path.DirectorySeparatorChar;
                         string fileName = f.FullName.Replace(directory, "");
                         string vers = null;
                         if (string.Compare(f.Extension, ".exe", true) == 0 || string.Compare(f.Extension, ".dll", true) == 0)

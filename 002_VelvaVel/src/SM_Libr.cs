@@ -133,7 +133,7 @@ namespace VelvaVel
 
         public static string GibZipFileName(string fileName)
         {
-            var ZipFileName = fileName.Replace("\\", "_") + ZIP_UPD_EXT;
+            var ZipFileName = fileName.Replace(Path.DirectorySeparatorChar, '_') + ZIP_UPD_EXT;
             return ZipFileName;
         }
         public static string GibZipFileName(DateiInfo dateiInfo)
@@ -142,7 +142,7 @@ namespace VelvaVel
         }
         public static string GibFullFilePath(string applicationDir, string fileName)
         {
-            if (!applicationDir.EndsWith("\\")) applicationDir += "\\";
+            if (!applicationDir.EndsWith(Path.DirectorySeparatorChar.ToString())) applicationDir += Path.DirectorySeparatorChar;
             string fullFilePath = applicationDir + fileName;
             string basisPfad = Path.GetFullPath(applicationDir);
             if (!Path.GetFullPath(fullFilePath).StartsWith(basisPfad, StringComparison.OrdinalIgnoreCase))

@@ -163,11 +163,11 @@ namespace VelvaVel
             ZipInputStream zipIn = new ZipInputStream(fsLocal);
             List<string> savedFiles = new List<String>();
 
-            // The trailing backslash keeps a sibling folder from matching the prefix. For example,
+            // The trailing separator keeps a sibling folder from matching the prefix. For example,
             // "C:\out" gives "C:\out\", so "C:\out2\a" fails the check and so does "../x.txt",
             // which resolves to "C:\x.txt".
-            string baseFull = Path.GetFullPath(saveFolder + "\\");
-            if (!baseFull.EndsWith("\\")) baseFull += "\\";
+            string baseFull = Path.GetFullPath(saveFolder + Path.DirectorySeparatorChar);
+            if (!baseFull.EndsWith(Path.DirectorySeparatorChar.ToString())) baseFull += Path.DirectorySeparatorChar;
 
             ZipEntry entry;
 
@@ -176,7 +176,7 @@ namespace VelvaVel
                 byte[] ba = new byte[zipIn.Length];
                 int BytesIn = zipIn.Read(ba, 0, ba.Length);
 
-                string fn = saveFolder + "\\" + entry.Name.Replace("/", "\\");
+                string fn = saveFolder + Path.DirectorySeparatorChar + entry.Name.Replace('/', Path.DirectorySeparatorChar);
                 // Ignores case, as Windows paths do.
                 if (!Path.GetFullPath(fn).StartsWith(baseFull, StringComparison.OrdinalIgnoreCase))
                 {
@@ -231,9 +231,9 @@ namespace VelvaVel
 
             for (int i = 0; i < InputFiles.Length; i++)
             {
-                // Without the trailing backslash, relative names would start with "\". For
+                // Without the trailing separator, relative names would start with it. For
                 // example, "C:\build" and "C:\build\bin\a.dll" give "bin\a.dll".
-                if (!AbzugDir.EndsWith(@"\")) AbzugDir += @"\";
+                if (!AbzugDir.EndsWith(Path.DirectorySeparatorChar.ToString())) AbzugDir += Path.DirectorySeparatorChar;
 
                 // Replace is case-sensitive and removes every occurrence. A file outside AbzugDir
                 // keeps its full path as its entry name.
