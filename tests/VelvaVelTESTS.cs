@@ -86,6 +86,24 @@ namespace VelvaVel
             }
             Assert.Throws<Exception>(() => Zip_Lib.EntpackeFiles(boese, ziel));
             Assert.IsFalse(File.Exists(Path.Combine(dir, "x.txt")));
+
+            // Verzeichniseinträge werden als Ordner angelegt
+            string mitOrdner = Path.Combine(dir, "ordner.supd");
+            using (var zos = new ZipOutputStream(File.Create(mitOrdner)))
+            {
+                zos.PutNextEntry(new ZipEntry("leer/"));
+                zos.PutNextEntry(new ZipEntry("bin/b.txt"));
+                zos.Write(new byte[] { 1 }, 0, 1);
+            }
+            Assert.AreEqual(new[] { Path.Combine(ziel, "bin", "b.txt") }, Zip_Lib.EntpackeFiles(mitOrdner, ziel));
+            Assert.IsTrue(Directory.Exists(Path.Combine(ziel, "leer")));
+
+            // Dateiname ohne Ordner wird im aktuellen Ordner gespeichert
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            Zip_Lib.SaveFile(zip, "bin/b.txt", "b.txt");
+            Directory.SetCurrentDirectory(cwd);
+            Assert.AreEqual("Inhalt b", File.ReadAllText(Path.Combine(dir, "b.txt")));
         }
 
         [Test]

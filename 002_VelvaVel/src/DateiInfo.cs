@@ -90,7 +90,7 @@ namespace VelvaVel
         public static string GetFileSizeText(long fileSize)
         {
             if (fileSize < 1000000) return (fileSize / 1024d).ToString("F2") + "kB";
-            else return (fileSize / 1.04e+06).ToString("F2") + "MB";
+            else return (fileSize / 1048576d).ToString("F2") + "MB";
         }
 
         public static DataTable GibTableFiles(IEnumerable<DateiInfo> dis)

@@ -75,7 +75,7 @@ namespace VelvaVel
                 case WinOS.WinOSVer.WinXP: return "Windows XP " + service;
                 case WinOS.WinOSVer.Win2003: return "Windows Server 2003 " + service;
                 case WinOS.WinOSVer.WinVista2008: return "Windows Vista/Windows Server 2008  " + service;
-                case WinOS.WinOSVer.Win7: return "Windows 7" + service;
+                case WinOS.WinOSVer.Win7: return "Windows 7 " + service;
                 case WinOS.WinOSVer.Win8: return "Windows 8" + service;
                 case WinOS.WinOSVer.Win81: return "Windows 8.1" + service;
                 default: return Environment.OSVersion.VersionString;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
+using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace VelvaVel
@@ -48,12 +49,13 @@ namespace VelvaVel
                     // The buffer is sized to the current entry's uncompressed size as reported by
                     // ZipInputStream.Length.
                     byte[] ba = new byte[zipIn.Length];
-                    int BytesIn = zipIn.Read(ba, 0, ba.Length);
+                    StreamUtils.ReadFully(zipIn, ba);
                     zipIn.Close();
                     return ba;
                 }
             }
             // Reached only when no entry matches. In that case outEntryInfo is left unchanged.
+            zipIn.Close();
             throw new Exception("Datei: " + searchFileName + " könnte nicht gefunden werden");
         }
 
@@ -101,7 +103,7 @@ namespace VelvaVel
         /// <param name="zipFullPath">File Info mit Pfad</param>
         public static String[] GetFileList(String zipFullPath)
         {
-            return GetFileList(File.OpenRead(zipFullPath));
+            using (Stream s = File.OpenRead(zipFullPath)) return GetFileList(s);
         }
 
         /// <summary>
@@ -127,7 +129,7 @@ namespace VelvaVel
             // The directory is created before the file name is checked, so it exists even if the
             // save then throws.
             string dir = Path.GetDirectoryName(saveFullPath);
-            if (!Directory.Exists(dir))
+            if (!String.IsNullOrEmpty(dir) && !Directory.Exists(dir))
             { Directory.CreateDirectory(dir); }
 
             string saveFile = Path.GetFileName(saveFullPath);
@@ -174,7 +176,7 @@ namespace VelvaVel
             while ((entry = zipIn.GetNextEntry()) != null)
             {
                 byte[] ba = new byte[zipIn.Length];
-                int BytesIn = zipIn.Read(ba, 0, ba.Length);
+                StreamUtils.ReadFully(zipIn, ba);
 
                 string fn = saveFolder + Path.DirectorySeparatorChar + entry.Name.Replace('/', Path.DirectorySeparatorChar);
                 // Ignores case, as Windows paths do.
@@ -184,6 +186,8 @@ namespace VelvaVel
                     zipIn.Close();
                     throw new Exception("Die Datei " + entry.Name + " liegt außerhalb des Zielordners " + saveFolder);
                 }
+                // A directory entry has no data; its folder is created and nothing is saved.
+                if (entry.IsDirectory) { Directory.CreateDirectory(fn); continue; }
                 EntryInfo info = new EntryInfo { DateTime = entry.DateTime };
 
                 SaveFile(ba, fn, info);
