@@ -8,9 +8,7 @@ namespace VelvaVel
     {
         public Stream getFile(string resourceName, string Path)
         {
-            object o = Properties.Resources.ResourceManager.GetObject(resourceName);
-
-            byte[] b = (byte[])o;
+            byte[] b = (byte[])Properties.Resources.ResourceManager.GetObject(resourceName);
 
             FileStream fs = new FileStream(Path, FileMode.Create, FileAccess.ReadWrite);
 
@@ -21,9 +19,7 @@ namespace VelvaVel
 
         public string[] getNames()
         {
-            Type myType = this.GetType();
-            Assembly myAssy = Assembly.GetAssembly(myType);
-            return myAssy.GetManifestResourceNames();
+            return Assembly.GetAssembly(GetType()).GetManifestResourceNames();
         }
     }
 }

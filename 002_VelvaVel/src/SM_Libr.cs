@@ -22,7 +22,6 @@ namespace VelvaVel
                 Directory.CreateDirectory(dir);
             }
             Uri uri = new Uri(url);
-            bool uriIsFile = uri.IsFile;
             wc.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
             if (asynchr) wc.DownloadFileAsync(uri, fileName, fileName);
             else wc.DownloadFile(uri, fileName);
@@ -133,8 +132,7 @@ namespace VelvaVel
 
         public static string GibZipFileName(string fileName)
         {
-            var ZipFileName = fileName.Replace(Path.DirectorySeparatorChar, '_') + ZIP_UPD_EXT;
-            return ZipFileName;
+            return fileName.Replace(Path.DirectorySeparatorChar, '_') + ZIP_UPD_EXT;
         }
         public static string GibZipFileName(DateiInfo dateiInfo)
         {

@@ -84,9 +84,6 @@ namespace VelvaVel
         {
             // Returns every entry name in archive order, directory entries included.
             ZipInputStream zipIn = new ZipInputStream(zipStream);
-            int BytesIn;
-
-            BytesIn = zipIn.Available;
             List<string> ss = new List<String>();
 
             ZipEntry entry;
