@@ -14,7 +14,7 @@ namespace VelvaVel
 
         private const string dcFileNameName = "FileName";
         private const string dcSizeName = "Size";
-        private const string dcDataTimeName = "DateTime";
+        private const string dcDateTimeName = "DateTime";
         private const string dcVersionName = "Version";
 
         internal const string FilesTableName = "Files";
@@ -43,7 +43,7 @@ namespace VelvaVel
             {
                 if (filesDR[dcFileNameName] is string) FileName = Convert.ToString(filesDR[dcFileNameName], ci);
                 if (filesDR[dcSizeName] is long) FileSize = Convert.ToInt64(filesDR[dcSizeName], ci);
-                if (filesDR[dcDataTimeName] is DateTime) DatumUtc = Convert.ToDateTime(filesDR[dcDataTimeName], ci);
+                if (filesDR[dcDateTimeName] is DateTime) DatumUtc = Convert.ToDateTime(filesDR[dcDateTimeName], ci);
                 try { if (filesDR[dcVersionName] is string) FileVersion = new Version(Convert.ToString(filesDR[dcVersionName], ci)); }
                 catch { }
             }
@@ -52,7 +52,7 @@ namespace VelvaVel
         {
             DataTable dt = new DataTable(FilesTableName);
             dt.Columns.Add(new DataColumn(dcFileNameName, typeof(string)));
-            dt.Columns.Add(new DataColumn(dcDataTimeName, typeof(DateTime)));
+            dt.Columns.Add(new DataColumn(dcDateTimeName, typeof(DateTime)));
             dt.Columns.Add(new DataColumn(dcVersionName, typeof(string)));
             dt.Columns.Add(new DataColumn(dcSizeName, typeof(long)));
             return dt;
