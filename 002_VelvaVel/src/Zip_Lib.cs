@@ -226,7 +226,7 @@ namespace VelvaVel
 
             // Datei einlesen und in den ZIP-Output-Stream schreiben
             // buffer for writing file-data
-            byte[] buff = new byte[4097];
+            byte[] buff = new byte[4096];
             int sizeRead = 0;
             FileStream fsInput = null;
 
